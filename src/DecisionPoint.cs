@@ -79,14 +79,14 @@ public class DecisionPoint : ScriptableObject
             decisions = new List<Decision>();
         }
 
-        // Replaces the first decision whose stored value equals the given entry, keeping its ID
-        // and plot flag; otherwise appends a new one.
+        // Replaces the first decision that leads to the given entry, keeping its ID and plot flag;
+        // otherwise appends a new one.
         for( int i = 0; i < decisions.Count; i++ )
         {
             Decision d = decisions[i];
             // Decision is a struct, so d is a copy and must be written back into the list for the
             // change to persist.
-            if( d.Equals( result ) )
+            if( d.NextStoryEntry == result )
             {
                 d.NextStoryEntry = result;
                 d.ChoiceText = choiceText;

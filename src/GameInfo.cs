@@ -190,7 +190,8 @@ public static class GameInfo
             for( int i = 0; i < splitStrings.Length; i++ )
             {
 
-                if( i % 2 != 0 )
+                // Every segment after the first starts a tag.
+                if( i > 0 )
                 {
                     string[] splitKeys = splitStrings[i].Split( ']' );
                     for( int j = 0; j < splitKeys.Length; j++ )

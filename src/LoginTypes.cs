@@ -1,0 +1,6 @@
+public enum LoginTypes
+{
+    Google,
+    Steam,
+    WebGL
+}
