@@ -159,7 +159,7 @@ public class Game
                 screen.Append( shown.name + ": \"" + shown.GetComponent<TMP_InputField>().text + "\"\n" );
             }
         }
-        if( SoundManager.Instance != null && SoundManager.Instance.Source.clip != null )
+        if( SoundManager.Instance != null && SoundManager.Instance.Source.isPlaying )
         {
             screen.Append( "Music: " + SoundManager.Instance.Source.clip.name + " at " + Math.Round( SoundManager.Instance.Source.volume * 100 ) + "%\n" );
         }

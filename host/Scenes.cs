@@ -71,6 +71,8 @@ public static class Scenes
     {
         GameObject music = Make( "Music", null );
         music.AddComponent<AudioSource>().clip = menuMusic;
+        // The scene's music plays on awake, as Unity's AudioSource does by default.
+        music.GetComponent<AudioSource>().Play();
         music.AddComponent<SoundManager>();
     }
 

@@ -23,6 +23,11 @@ public class ChapterLoader : MonoBehaviour
         Button button = GetComponent<Button>();
         button.onClick.AddListener(() =>
         {
+            if (loadingChapter)
+            {
+                return;
+            }
+            loadingChapter = true;
             // Set before the load so the next scene sees the chosen chapter.
             GameInfo.CurrentChapter = Chapter;
             SceneManager.LoadSceneAsync("StoryScene");

@@ -131,6 +131,7 @@ public class Options : MonoBehaviour
             VolumeText.SetText( inputNumber.ToString() );
             SoundManager.Instance.ChangeVolume( inputNumber / 100f );
             SoundManager.Instance.Source.Stop();
+            SoundManager.Instance.Source.Play();
             WebGLBackupPanel.GetComponentInChildren<TMP_InputField>().text = inputNumber.ToString();
         }
     }

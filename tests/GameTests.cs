@@ -192,6 +192,7 @@ public class GameTests
         Assert.Equal( 0.4f, GameInfo.MusicVolume );
         Assert.Contains( "Volume: 100\n100\nVolumeInput: \"100\"", game.Do( "VolumeInput 150" ) );
         Assert.Equal( 1f, GameInfo.MusicVolume );
+        Assert.True( Music.isPlaying );
     }
 
     [Fact]
