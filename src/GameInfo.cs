@@ -87,8 +87,8 @@ public static class GameInfo
 
     public static StoryEntry LoadStoryPoint()
     {
-        string strDecisionID = PlayerPrefs.GetString( "Chapter" + currentChapter ).Split( '-' )[0];
-        StoryEntry se = currentChapterEntry.GetStoryEntry( strDecisionID );
+        string storyPointID = PlayerPrefs.GetString( "Chapter" + currentChapter ).Split( '-' )[0];
+        StoryEntry se = currentChapterEntry.GetStoryEntry( storyPointID );
         string flags = PlayerPrefs.GetString( "Chapter" + currentChapter + "PlotFlags" );
         if( !string.IsNullOrEmpty( flags ) )
         {
