@@ -39,7 +39,6 @@ public class SceneLoader : MonoBehaviour
 
     IEnumerator LoadYourAsyncScene()
     {
-        Scene sceneToLoad = SceneManager.GetSceneByName( SceneNameToLoad );
         AsyncOperation asyncLoad = SceneManager.LoadSceneAsync( SceneNameToLoad );
         // Async loading reports about 0.9 once loaded while awaiting activation, so the loop waits
         // just under that.

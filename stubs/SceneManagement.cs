@@ -33,11 +33,6 @@ namespace UnityEngine.SceneManagement
             return new Scene { name = Engine.ActiveScene };
         }
 
-        public static Scene GetSceneByName( string name )
-        {
-            return new Scene { name = name };
-        }
-
         public static AsyncOperation LoadSceneAsync( string sceneName )
         {
             Engine.PendingScene = sceneName;
