@@ -22,7 +22,7 @@ public class DecisionButton : MonoBehaviour
 
         // No PlotFlag means always clickable. Otherwise the choice stays disabled until that flag
         // is set.
-        button.interactable = string.IsNullOrEmpty(decision.PlotFlag) ? true : GameInfo.IsPlotFlagged(newDecision.PlotFlag);
+        button.interactable = string.IsNullOrEmpty(decision.PlotFlag) || GameInfo.IsPlotFlagged(newDecision.PlotFlag);
     }
 
     public void OnClick()

@@ -29,7 +29,7 @@ public class Options : MonoBehaviour
     {
         // The toggle is set before its listener can change anything, since listeners were added
         // just before.
-        ScrollTextToggle.isOn = PlayerPrefs.GetInt( "AnimateText" ) == 1 ? true : false;
+        ScrollTextToggle.isOn = PlayerPrefs.GetInt( "AnimateText" ) == 1;
         string message = PlayerPrefs.GetString( "TextShowSpeed", "Slow" );
         switch( message )
         {
